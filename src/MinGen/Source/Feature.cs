@@ -1,0 +1,9 @@
+namespace MinGen
+{
+    public enum STRENGTH
+    {
+        WEAK,
+        REMERGE_MAXIMAL,
+        ADJOIN_MINIMAL
+    }
+}
