@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MinGen.Tests
@@ -45,6 +46,42 @@ namespace MinGen.Tests
             string output = run();
             Assert.Contains("MinGen: A Minimalist Generator", output);
             Assert.Contains("Usage: MinGen.exe numeration.xml [language.xml]", output);
+        }
+
+        private static string[] finalTrees()
+        {
+            string tex = File.ReadAllText(Path.Combine(Root, "src", "MinGen", "Output", "Transitive.xml.final.tex"));
+            return Array.FindAll(tex.Split('\n'), line => line.Contains("\\Tree"));
+        }
+
+        [Fact]
+        public void TransitiveWithDefaultLanguageCompletes()
+        {
+            string output = run("Transitive.xml");
+            Assert.Contains("***DERIVATION COMPLETE***", output);
+            string[] trees = finalTrees();
+            Assert.NotEmpty(trees);
+            foreach (string tree in trees)
+            {
+                Assert.Contains("[D, \\sout{$u$case: Nom}]", tree);
+                Assert.Contains("[D, \\sout{$u$case: Acc}]", tree);
+            }
+        }
+
+        [Fact]
+        public void TransitiveInGermanIsHeadFinalButForC()
+        {
+            string output = run("Transitive.xml", "German.xml");
+            Assert.Contains("***DERIVATION COMPLETE***", output);
+            string[] trees = finalTrees();
+            Assert.NotEmpty(trees);
+            foreach (string tree in trees)
+            {
+                // the object's leaf stands right before the verb's head
+                Assert.Matches(@"\{(John|apples)\}\}  \] \[\.\{\S+ \\\\ \{\[V, ", tree);
+                // the root's first child is C's head
+                Assert.Matches(@"\\Tree \[\.\{C\S*\}  \[\.\{C \\\\", tree);
+            }
         }
     }
 }
