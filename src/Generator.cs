@@ -96,6 +96,7 @@ namespace MinGen
                     int i = Hier.IndexOf(n.features()[0].getName());
                     found = (i >= 0);
                     maximal = i == (Hier.Count - 1);
+                    if (found) break;
                 }
                 if (found && !maximal) n.deactivate();
             }
