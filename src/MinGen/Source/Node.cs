@@ -228,7 +228,7 @@ namespace MinGen
         {
             // description labels first
             string ans = labelBase_;
-            if (!maximalProjection())
+            if (!minimalProjection() && maximalProjection())
             {
                 ans += "P";
             }
