@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace MinGen.Tests
@@ -19,7 +18,7 @@ namespace MinGen.Tests
             return dir;
         }
 
-        public static string run(params string[] args)
+        private static string run(params string[] args)
         {
             var info = new ProcessStartInfo("dotnet")
             {
