@@ -24,17 +24,5 @@ namespace MinGen.Tests
             Assert.False(t.active());
             Assert.True(v.active());
         }
-
-        [Fact]
-        public void FinishedTreeIsLabelledByProjectionLevel()
-        {
-            Generator gen = new Generator(English);
-            gen.initialize(Path.Combine(JobTests.Root, "src", "MinGen", "Examples", "Transitive.xml"));
-            while (gen.step()) { }
-            string tex = gen.toLatex();
-            Assert.Contains("\\Tree [.{CP}", tex);
-            Assert.Contains("[.{T'}", tex);
-            Assert.Contains("[.{T \\\\ {[T,", tex);
-        }
     }
 }

@@ -62,6 +62,10 @@ namespace MinGen.Tests
             Assert.NotEmpty(trees);
             foreach (string tree in trees)
             {
+                // X-bar labels: the root CP, an X' node and a bare head
+                Assert.Contains("\\Tree [.{CP}", tree);
+                Assert.Contains("[.{T'}", tree);
+                Assert.Contains("[.{T \\\\ {[T,", tree);
                 Assert.Contains("[D, \\sout{$u$case: Nom}]", tree);
                 Assert.Contains("[D, \\sout{$u$case: Acc}]", tree);
             }
