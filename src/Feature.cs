@@ -31,7 +31,7 @@ namespace MinGen
         {
             name_ = name;
             interpretable_ = interpretable;
-            valuable_ = true;
+            valuable_ = valuable;
             strength_ = STRENGTH.WEAK;
         }
         public Feature(string name, bool interpretable, STRENGTH strength)

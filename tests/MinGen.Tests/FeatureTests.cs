@@ -26,6 +26,7 @@ namespace MinGen.Tests
             Feature unvalued = parse("ucase:");
             Assert.True(unvalued.needsValuing());
             Assert.False(unvalued.selectional());
+            Assert.True(new Feature("V", false, false).selectional());
 
             Feature valued = parse("case:Nom");
             Assert.False(valued.needsChecking());
